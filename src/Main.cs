@@ -49,7 +49,7 @@ namespace LumenLiquid {
             DebugHandler.Log("Initializing main instance...", DebugHandler.EDebugLevel.Code);
             // Computed but not used below. Content and databases resolve from relative "Data"
             // paths.
-            var location = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            var location = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
 
             // DEFAULT VALUES
             var size = Vector2.Zero;

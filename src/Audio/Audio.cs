@@ -22,7 +22,7 @@ namespace LumenLiquid.Audio {
         public void Init(string projectpath, List<string> categories) {
             // Strips the file name to get the folder, e.g. "Audio\game.xgs" gives "Audio\". This
             // replaces every occurrence of the name, including any inside the directory part.
-            _root = projectpath.Replace(Path.GetFileName(projectpath), "");
+            _root = projectpath.Replace(System.IO.Path.GetFileName(projectpath), "");
             _audioEngine = new AudioEngine(projectpath);
             // Categories the engine does not know are skipped silently.
             for (int i = 0; i < categories.Count(); i++) {

@@ -9,7 +9,7 @@ namespace LumenLiquid.Database
     /// <summary>
     /// Thin helpers around NHibernate. Every call opens its own transaction on the given session.
     /// </summary>
-    public class DatabaseInteraction
+    public static class DatabaseInteraction
     {
         #region "Functions"
         /// <summary>
@@ -18,7 +18,7 @@ namespace LumenLiquid.Database
         /// <param name="session">A NHibernate session (from a factory, e.g. "mySession.Opensession()")</param>
         /// <param name="o">An object of any type (to check if the save was successful, typecast your return value from 'Save' to int)</param>
         /// <returns></returns>
-        public static bool SaveObject(ISession session, object o)
+        public static bool SaveObject(this ISession session, object o)
         {
             using (var transaction = session.BeginTransaction())
             {
@@ -45,7 +45,7 @@ namespace LumenLiquid.Database
         /// <param name="session">A NHibernate session (from a factory, e.g. "mySession.Opensession()")</param>
         /// <param name="objects">A list of objects of any type (to check if the save was successful, typecast your return values from 'Save' to int)</param>
         /// <returns></returns>
-        public static bool SaveObject(ISession session, IEnumerable<object> objects)
+        public static bool SaveObject(this ISession session, IEnumerable<object> objects)
         {
             using (var transaction = session.BeginTransaction())
             {
@@ -75,7 +75,7 @@ namespace LumenLiquid.Database
         /// <param name="session">A NHibernate session (from a factory, e.g. "mySession.Opensession()")</param>
         /// <param name="id">Id of the object to read</param>
         /// <returns></returns>
-        public static T ReadObject<T>(ISession session, object id)
+        public static T ReadObject<T>(this ISession session, object id)
         {
             using (var transaction = session.BeginTransaction())
             {
@@ -100,7 +100,7 @@ namespace LumenLiquid.Database
         /// <param name="session">A NHibernate stateless session (from a factory, e.g. "myFactory.OpenStatelessSession()")</param>
         /// <param name="id">Id of the object to read</param>
         /// <returns></returns>
-        public static T ReadObject<T>(IStatelessSession session, object id)
+        public static T ReadObject<T>(this IStatelessSession session, object id)
         {
             using (var transaction = session.BeginTransaction())
             {
@@ -122,7 +122,7 @@ namespace LumenLiquid.Database
         /// <typeparam name="T">Type of object to read</typeparam>
         /// <param name="session">A NHibernate session (from a factory, e.g. "myFactory.OpenSession()")</param>
         /// <returns></returns>
-        public static IEnumerable<T> ReadAllObjects<T>(ISession session) where T : class
+        public static IEnumerable<T> ReadAllObjects<T>(this ISession session) where T : class
         {
             using (var transaction = session.BeginTransaction())
             {
@@ -146,7 +146,7 @@ namespace LumenLiquid.Database
         /// <param name="session">A NHibernate session (from a factory, e.g. "myFactory.OpenStatelessSession()")</param>
         /// <param name="predicate">The predicate to filter the objects after.</param>
         /// <returns></returns>
-        public static IEnumerable<T> ReadAllObjects<T>(IStatelessSession session, Func<T, bool> predicate) where T : class
+        public static IEnumerable<T> ReadAllObjects<T>(this IStatelessSession session, Func<T, bool> predicate) where T : class
         {
             using (var transaction = session.BeginTransaction())
             {
@@ -170,7 +170,7 @@ namespace LumenLiquid.Database
         /// <typeparam name="T">Type of object to read</typeparam>
         /// <param name="session">A NHibernate stateless session (from a factory, e.g. "myFactory.OpenStatelessSession()")</param>
         /// <returns></returns>
-        public static IEnumerable<T> ReadAllObjects<T>(IStatelessSession session) where T : class
+        public static IEnumerable<T> ReadAllObjects<T>(this IStatelessSession session) where T : class
         {
             using (var transaction = session.BeginTransaction())
             {

@@ -19,9 +19,9 @@ namespace LumenLiquid.Database
         /// </summary>
         public static bool Wmv2Xnb(string filepath, Stream wmv, Guid gameGUID)
         {
-            string basepath = Path.GetDirectoryName(filepath);
-            string outputWmv = basepath + "\\" + Path.GetFileNameWithoutExtension(filepath) + ".wmv";
-            string outputXnb = basepath + "\\" + Path.GetFileNameWithoutExtension(filepath) + ".xnb";
+            string basepath = System.IO.Path.GetDirectoryName(filepath);
+            string outputWmv = basepath + "\\" + System.IO.Path.GetFileNameWithoutExtension(filepath) + ".wmv";
+            string outputXnb = basepath + "\\" + System.IO.Path.GetFileNameWithoutExtension(filepath) + ".xnb";
 
             var fs_wmv = new FileStream(outputWmv, FileMode.Create);
             wmv.CopyTo(fs_wmv);
@@ -204,7 +204,7 @@ namespace LumenLiquid.Database
             // header written above.
             writer.Write((byte)2);
             // Only the file name is written, so the .wmv must stay beside the .xnb.
-            writer.Write(Path.GetFileName(outputWmv));
+            writer.Write(System.IO.Path.GetFileName(outputWmv));
             writer.Write((byte)3);
             writer.Write(duration);
             writer.Write((byte)3);

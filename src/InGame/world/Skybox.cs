@@ -1,5 +1,4 @@
 using LumenLiquid.Debug;
-using LumenLiquid.EventManager;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
