@@ -1,6 +1,7 @@
 using FluentNHibernate.Cfg;
 using FluentNHibernate.Cfg.Db;
 using LumenLiquid.Database.Mappings;
+using LumenLiquid.Path;
 using NHibernate;
 using NHibernate.Tool.hbm2ddl;
 
@@ -13,7 +14,7 @@ namespace LumenLiquid.Database {
     internal static class SessionFactory {
         public static ISessionFactory CreateSettingsSessionFactory() {
             return Fluently.Configure()
-                .Database(SQLiteConfiguration.Standard.UsingFile(@"Data\settings.lldb"))
+                .Database(SQLiteConfiguration.Standard.UsingFile(Databases.DbSettings))
                 .Mappings(m => m.FluentMappings.Add<PropertiesMap>().Add<SavegameInfoMap>().Add<LanguageInfoMap>().Add<WorldInfoMap>())
                 .ExposeConfiguration(cfg => new SchemaExport(cfg.SetInterceptor(new DatabaseDebugger("settings"))).Create(false, false))
                 .BuildSessionFactory();
@@ -21,7 +22,7 @@ namespace LumenLiquid.Database {
 
         public static ISessionFactory CreateLanguageSessionFactory() {
             return Fluently.Configure()
-                .Database(SQLiteConfiguration.Standard.UsingFile(@"Data\language.lldb"))
+                .Database(SQLiteConfiguration.Standard.UsingFile(Databases.DbLanguage))
                 .Mappings(m => m.FluentMappings.Add<TranslationMap>())
                 .ExposeConfiguration(cfg => new SchemaExport(cfg.SetInterceptor(new DatabaseDebugger("language"))).Create(false, false))
                 .BuildSessionFactory();
@@ -29,7 +30,7 @@ namespace LumenLiquid.Database {
 
         public static ISessionFactory CreateWorldSessionFactory(string world) {
             return Fluently.Configure()
-                .Database(SQLiteConfiguration.Standard.UsingFile($@"Data\Worlds\{world}\world.lldb"))
+                .Database(SQLiteConfiguration.Standard.UsingFile($"{Databases.DbWorldPath}{world}/world.lldb"))
                 .Mappings(m => m.FluentMappings.Add<PropertiesMap>().Add<TeleporterMap>().Add<MapInfoMap>())
                 .ExposeConfiguration(cfg => new SchemaExport(cfg.SetInterceptor(new DatabaseDebugger($"world {world}"))).Create(false, false))
                 .BuildSessionFactory();
