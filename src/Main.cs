@@ -78,9 +78,9 @@ namespace LumenLiquid {
                 _translationSession = _translationDatabase.OpenSession();
                 var graphicsId = Convert.ToInt32(_properties[(int) EProperties.GraphicsId]);
                 var resolution = Convert.ToInt32(_properties[(int) EProperties.Resolution]);
-                // Only when the stored adapter id equals the current adapter is the resolution
-                // index reset to 0.
-                if (graphicsId == GraphicsAdapter.DefaultAdapter.DeviceId) {
+                // Only when the stored adapter id differs from the current adapter is the
+                // resolution index reset to 0 and the current adapter's id stored.
+                if (graphicsId != GraphicsAdapter.DefaultAdapter.DeviceId) {
                     _properties[(int) EProperties.GraphicsId] = GraphicsAdapter.DefaultAdapter.DeviceId.ToString(CultureInfo.InvariantCulture);
                     resolution = 0;
                 }
@@ -140,7 +140,7 @@ namespace LumenLiquid {
 
         protected override void Update(GameTime gameTime) {
             // Only update if app is in active window
-            if (Window.Handle != GetForegroundWindow()) return;
+            if (!IsActive) return;
 
             // MAIN GAME
             _mainGame.Update(gameTime);
@@ -190,9 +190,6 @@ namespace LumenLiquid {
             }
             return false;
         }
-
-        [System.Runtime.InteropServices.DllImport("user32.dll")]
-        private static extern IntPtr GetForegroundWindow();
 
         /// <summary>
         /// Values are the row keys used to index Properties in the settings database.

@@ -63,8 +63,10 @@ namespace LumenLiquid.InGame {
             _world = new World();
             if (!_world.Init(id)) {
                 DebugHandler.Log("Error initializing world...", DebugHandler.EDebugLevel.Error);
-                // Exit is only requested; the method continues and returns true anyway.
+                // Exit is only requested, so the world is left without a map and nothing is
+                // reported as initialized.
                 Main.Instance.EndGame();
+                return false;
             }
             // The previous world's texture group is unloaded after the new world is set up. On the
             // first load, last is null.

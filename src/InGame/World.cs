@@ -73,14 +73,14 @@ namespace LumenLiquid.InGame {
         }
 
         /// <summary>
-        /// Needs a successful Init first. Otherwise _map is null.
+        /// Without a successful Init, _map is null and nothing is drawn or updated.
         /// </summary>
         public void Draw() {
-            _map.Draw();
+            _map?.Draw();
         }
 
         public void Update(GameTime gameTime) {
-            _map.Update(gameTime);
+            _map?.Update(gameTime);
         }
 
         private Map _map;
