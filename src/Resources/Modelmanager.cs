@@ -110,8 +110,8 @@ namespace LumenLiquid.Resources
 
             if (isNew)
             {
-                // Group models load from the Textures folder, whatever the group is named.
-                texture.Model = Main.Instance.Content.Load<Model>(@"Textures\" + id);
+                // Group models load from the Models folder, whatever the group is named.
+                texture.Model = Main.Instance.Content.Load<Model>(@"Models\" + id);
                 texture.Id = id;
             }
 
