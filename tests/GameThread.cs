@@ -9,7 +9,7 @@ namespace LumenLiquid.Tests
 {
     /// <summary>
     /// MonoGame takes the first thread that touches it as its UI thread, and GL calls must stay
-    /// there: every test that builds a game runs its body on this one thread.
+    /// there: every test that uses MonoGame runs its body on this one thread.
     /// A disposed game leaves its GL context queued in a static list that the next game's loop
     /// would delete on a display that is gone (Mesa crashes); the queue is emptied after each body.
     /// </summary>
@@ -20,7 +20,7 @@ namespace LumenLiquid.Tests
 
         static GameThread()
         {
-            new Thread(() => { foreach (var action in Work.GetConsumingEnumerable()) action(); }) { IsBackground = true }.Start();
+            new Thread(() => { foreach (var action in Work.GetConsumingEnumerable()) action(); }) { IsBackground = true, Name = "GameThread" }.Start();
         }
 
         public static void Run(Action body)

@@ -17,6 +17,8 @@ namespace LumenLiquid.Audio {
         private readonly Dictionary<string, Cue> _cues = new Dictionary<string, Cue>();
 
         private readonly Dictionary<string, AudioCategory> _category = new Dictionary<string, AudioCategory>();
+        // AudioCategory has no volume getter, so the volumes set through SetVolume are kept here.
+        private readonly Dictionary<string, float> _volume = new Dictionary<string, float>();
 
 
         public void Init(string projectpath, List<string> categories) {
@@ -130,8 +132,14 @@ namespace LumenLiquid.Audio {
             }
         }
 
-        public float GetVolume(string category) { 
-            return 0;
+        /// <summary>
+        /// 0 for an unknown category, 1 (unchanged) for one whose volume was never set.
+        /// </summary>
+        public float GetVolume(string category) {
+            if (!_category.ContainsKey(category)) {
+                return 0;
+            }
+            return _volume.ContainsKey(category) ? _volume[category] : 1;
         }
 
         public void SetVolume(string category, float volume) {
@@ -139,6 +147,7 @@ namespace LumenLiquid.Audio {
             if (volume <= 2 && volume >= 0) {
                 if (_category.ContainsKey(category)) {
                     _category[category].SetVolume(volume);
+                    _volume[category] = volume;
                 }
             }
         }
