@@ -20,8 +20,8 @@ namespace LumenLiquid.Database
         public static bool Wmv2Xnb(string filepath, Stream wmv, Guid gameGUID)
         {
             string basepath = System.IO.Path.GetDirectoryName(filepath);
-            string outputWmv = basepath + "\\" + System.IO.Path.GetFileNameWithoutExtension(filepath) + ".wmv";
-            string outputXnb = basepath + "\\" + System.IO.Path.GetFileNameWithoutExtension(filepath) + ".xnb";
+            string outputWmv = System.IO.Path.Combine(basepath, System.IO.Path.GetFileNameWithoutExtension(filepath) + ".wmv");
+            string outputXnb = System.IO.Path.Combine(basepath, System.IO.Path.GetFileNameWithoutExtension(filepath) + ".xnb");
 
             var fs_wmv = new FileStream(outputWmv, FileMode.Create);
             wmv.CopyTo(fs_wmv);
