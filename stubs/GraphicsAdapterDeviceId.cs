@@ -2,7 +2,6 @@
 // MonoGame's GraphicsAdapter lacks. Linux shows the id in /sys/class/drm/card*/device/device;
 // where no card shows one, the id is 0.
 using System;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 

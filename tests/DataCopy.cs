@@ -14,7 +14,7 @@ namespace LumenLiquid.Tests
     /// </summary>
     internal static class DataCopy
     {
-        public static string Make()
+        public static void Make()
         {
             var root = Directory.CreateTempSubdirectory("lumenliquid").FullName;
             foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Data"), "*", SearchOption.AllDirectories))
@@ -24,7 +24,6 @@ namespace LumenLiquid.Tests
                 File.Copy(file, target);
             }
             Environment.CurrentDirectory = root;
-            return root;
         }
     }
 }
