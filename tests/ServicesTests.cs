@@ -1,6 +1,9 @@
 using System;
+using System.Collections;
 using System.Linq;
+using System.Reflection;
 using LumenLiquid.InGame;
+using LumenLiquid.Resources;
 using Microsoft.Xna.Framework;
 using Xunit;
 
@@ -77,6 +80,12 @@ namespace LumenLiquid.Tests
                 textures.UnloadGroup("menu");
                 Assert.Same(global, textures.GetGlobalTexture("Blank"));
                 Assert.NotSame(group, textures.GetGroupTexture("Blank", "menu"));
+                // Each id is cached once, however often it is asked for.
+                var cache = (IDictionary) typeof(Texturemanager).GetField("_textures", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(textures);
+                Assert.Single((IEnumerable) cache["global"]);
+                Assert.Single((IEnumerable) cache["Default"]);
+                textures.GetGroupTexture("Blank", "menu");
+                Assert.Single((IEnumerable) cache["menu"]);
             });
         }
 

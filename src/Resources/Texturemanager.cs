@@ -38,7 +38,8 @@ namespace LumenLiquid.Resources
             // STexture is a struct, so a miss makes Find return a default value whose Id is null.
             // The check below relies on that.
             var nt = _textures["global"].Find(m => Equals(m.Id, id));
-            if (nt.Id == null)
+            var isNew = nt.Id == null;
+            if (isNew)
             {
                 // Loads through the content pipeline, relative to the content root, for example
                 // "Textures\\grass".
@@ -54,7 +55,9 @@ namespace LumenLiquid.Resources
                 return null;
             }
 
-            _textures["global"].Add(nt);
+            // Only newly loaded textures are added, which keeps each id once per group.
+            if (isNew)
+                _textures["global"].Add(nt);
             return nt.Texture;
         }
 
@@ -71,7 +74,8 @@ namespace LumenLiquid.Resources
             if (!_textures.ContainsKey(MainGame.Instance.World))
                 _textures.Add(MainGame.Instance.World, new List<STexture>());
             var nt = _textures[MainGame.Instance.World].Find(m => Equals(m.Id, id));
-            if (nt.Id == null)
+            var isNew = nt.Id == null;
+            if (isNew)
             {
                 // The path is built from the current world name, for example
                 // "Worlds\\forest\\Textures\\bark".
@@ -85,7 +89,8 @@ namespace LumenLiquid.Resources
                 return null;
             }
 
-            _textures[MainGame.Instance.World].Add(nt);
+            if (isNew)
+                _textures[MainGame.Instance.World].Add(nt);
             return nt.Texture;
         }
 
@@ -103,7 +108,8 @@ namespace LumenLiquid.Resources
             if (!_textures.ContainsKey(group))
                 _textures.Add(group, new List<STexture>());
             var nt = _textures[group].Find(m => Equals(m.Id, id));
-            if (nt.Id == null)
+            var isNew = nt.Id == null;
+            if (isNew)
             {
                 nt.Texture = Main.Instance.Content.Load<Texture>("Textures\\" + id);
                 nt.Id = id;
@@ -115,7 +121,8 @@ namespace LumenLiquid.Resources
                 return null;
             }
 
-            _textures[group].Add(nt);
+            if (isNew)
+                _textures[group].Add(nt);
             return nt.Texture;
         }
 
