@@ -48,6 +48,7 @@ namespace LumenLiquid.Database
         {
             ISession session = _sessionfactory.OpenSession();
             DatabaseInteraction.SaveObject(session, _settings);
+            session.Close();
         }  
 
         public string this[int key]

@@ -56,7 +56,7 @@ namespace LumenLiquid.InGame {
             var teleporter = dbsession.ReadObject<Teleporter>(teleporterId);
             if (teleporter == null) {
                 DebugHandler.Log($"Startup teleporter with id \"{teleporterId}\" not found in database.", DebugHandler.EDebugLevel.Error);
-                // On this path dbsession is returned without being closed.
+                dbsession.Close();
                 return false;
             }
             DebugHandler.Log($"Loaded startup teleporter with id \"{teleporterId}\" sucessfully", DebugHandler.EDebugLevel.Info);

@@ -29,6 +29,7 @@ namespace LumenLiquid.InGame.world
             ISession session = worldSession.OpenSession();
 
             string mapmesh = DatabaseInteraction.ReadObject<MapInfo>(session, mapId).Mesh;
+            session.Close();
             _mapMesh = Main.Instance.Modelmanager.GetWorldModel(mapmesh);
             // A zero translation, which is the identity, so the mesh is drawn at the world origin.
             _world = Matrix.CreateTranslation(0, 0, 0);
