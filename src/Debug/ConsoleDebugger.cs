@@ -11,9 +11,9 @@ namespace LumenLiquid.Debug
 
         public void AddMessage(DebugHandler.DebugMessage message)
         {
-            // "hh" is a 12-hour clock, so 14:05 prints as 02:05. Example: "02:05:09.123:\tWarning:
+            // "HH" is a 24-hour clock, so 14:05 prints as 14:05. Example: "14:05:09.123:\tWarning:
             // text".
-            Console.WriteLine(message.TimeStamp.ToString("hh:mm:ss.fff") + ":\t" + message.DebugLevel.ToString("F") + @": " + message.Message);
+            Console.WriteLine(message.TimeStamp.ToString("HH:mm:ss.fff") + ":\t" + message.DebugLevel.ToString("F") + @": " + message.Message);
         }
 
         /// <summary>
