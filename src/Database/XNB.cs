@@ -72,6 +72,8 @@ namespace LumenLiquid.Database
                 catch (Exception)
                 {
                     filestream.Close();
+                    File.Delete(outputWmv);
+                    File.Delete(outputXnb);
                     return false;
                 }
 
@@ -80,7 +82,7 @@ namespace LumenLiquid.Database
                     int i;
                     for (i = 0; i < 16; i++)
                     {
-                        if (b != _asfFileinfo.ToByteArray()[i])
+                        if (b != _asfFileinfo.ToByteArray()[i] || wmv.Position == wmv.Length)
                         {
                             isCorrect = true;
                             break;
@@ -103,7 +105,7 @@ namespace LumenLiquid.Database
                     int i;
                     for (i = 0; i < 16; i++)
                     {
-                        if (b != _asfStreaminfo.ToByteArray()[i])
+                        if (b != _asfStreaminfo.ToByteArray()[i] || wmv.Position == wmv.Length)
                         {
                             isCorrect = true;
                             break;
@@ -131,7 +133,7 @@ namespace LumenLiquid.Database
                     int i;
                     for (i = 0; i < 16; i++)
                     {
-                        if (b != _asfExtendedstreaminfo.ToByteArray()[i])
+                        if (b != _asfExtendedstreaminfo.ToByteArray()[i] || wmv.Position == wmv.Length)
                         {
                             isCorrect = true;
                             break;
@@ -165,7 +167,14 @@ namespace LumenLiquid.Database
             wmv.Seek(streamLocation, SeekOrigin.Begin);
             reader.ReadInt64();
             var streamGuid = new Guid(reader.ReadBytes(16));
-            if (streamGuid != AsfVideo) return false;
+            if (streamGuid != AsfVideo)
+            {
+                writer.Close();
+                filestream.Close();
+                File.Delete(outputWmv);
+                File.Delete(outputXnb);
+                return false;
+            }
             reader.ReadBytes(16);
             reader.ReadInt64();
             reader.ReadInt32();
