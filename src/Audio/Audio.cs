@@ -44,14 +44,15 @@ namespace LumenLiquid.Audio {
         }
 
         /// <summary>
-        /// Returns false only when the bank is in use. An unknown name counts as removed. The bank
-        /// is dropped from the map but not disposed.
+        /// Returns false only when the bank is in use. An unknown name counts as removed. A removed
+        /// sound bank is disposed.
         /// </summary>
         public bool RemoveSoundBank(string soundbankname) {
             if (_soundbank.ContainsKey(soundbankname)) {
                 if (_soundbank[soundbankname].IsInUse) {
                     return false;
                 }
+                _soundbank[soundbankname].Dispose();
                 _soundbank.Remove(soundbankname);
             }
             return true;
