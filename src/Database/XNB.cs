@@ -53,7 +53,7 @@ namespace LumenLiquid.Database
             reader.ReadByte();
             reader.ReadByte();
 
-            bool isCorrect = false;
+            bool isMismatch = false;
             bool foundFile = false;
             bool foundStream = false;
             bool foundExtendedStream = false;
@@ -84,12 +84,12 @@ namespace LumenLiquid.Database
                     {
                         if (b != _asfFileinfo.ToByteArray()[i] || wmv.Position == wmv.Length)
                         {
-                            isCorrect = true;
+                            isMismatch = true;
                             break;
                         }
                         b = reader.ReadByte();
                     }
-                    if (!isCorrect)
+                    if (!isMismatch)
                     {
                         infoLocation = reader.BaseStream.Position - 1;
                         foundFile = true;
@@ -98,7 +98,7 @@ namespace LumenLiquid.Database
                     // possible starts of another GUID.
                     wmv.Seek(-(i - 1), SeekOrigin.Current);
                 }
-                isCorrect = false;
+                isMismatch = false;
 
                 if (b == _asfStreaminfo.ToByteArray()[0])
                 {
@@ -107,13 +107,13 @@ namespace LumenLiquid.Database
                     {
                         if (b != _asfStreaminfo.ToByteArray()[i] || wmv.Position == wmv.Length)
                         {
-                            isCorrect = true;
+                            isMismatch = true;
                             break;
                         }
                         b = reader.ReadByte();
                     }
 
-                    if (!isCorrect)
+                    if (!isMismatch)
                     {
                         streamLocation = reader.BaseStream.Position - 1;
                         wmv.Seek(streamLocation, SeekOrigin.Begin);
@@ -126,7 +126,7 @@ namespace LumenLiquid.Database
                     }
                     wmv.Seek(-(i - 1), SeekOrigin.Current);
                 }
-                isCorrect = false;
+                isMismatch = false;
 
                 if (b == _asfExtendedstreaminfo.ToByteArray()[0])
                 {
@@ -135,12 +135,12 @@ namespace LumenLiquid.Database
                     {
                         if (b != _asfExtendedstreaminfo.ToByteArray()[i] || wmv.Position == wmv.Length)
                         {
-                            isCorrect = true;
+                            isMismatch = true;
                             break;
                         }
                         b = reader.ReadByte();
                     }
-                    if (!isCorrect)
+                    if (!isMismatch)
                     {
                         extendedStreamLocation = reader.BaseStream.Position - 1;
                         foundExtendedStream = true;
@@ -148,7 +148,7 @@ namespace LumenLiquid.Database
                     }
                     wmv.Seek(-(i - 1), SeekOrigin.Current);
                 }
-                isCorrect = false;
+                isMismatch = false;
 
                 if (foundFile && foundStream && foundExtendedStream) break;
             }

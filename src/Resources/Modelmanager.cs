@@ -105,25 +105,25 @@ namespace LumenLiquid.Resources
                 _models.Add(group, new List<SModel>());
 
             //get the group list
-            SModel texture = (_models[group].Find(delegate(SModel t) { return Equals(t.Id, id); }));
-            bool isNew = texture.Id == null;
+            SModel sModel = (_models[group].Find(delegate(SModel m) { return Equals(m.Id, id); }));
+            bool isNew = sModel.Id == null;
 
             if (isNew)
             {
                 // Group models load from the Models folder, whatever the group is named.
-                texture.Model = Main.Instance.Content.Load<Model>(@"Models\" + id);
-                texture.Id = id;
+                sModel.Model = Main.Instance.Content.Load<Model>(@"Models\" + id);
+                sModel.Id = id;
             }
 
-            if (texture.Model == null)
+            if (sModel.Model == null)
             {
                 DebugHandler.Log("Model with id \"" + id + "\" was not found.", DebugHandler.EDebugLevel.Warning);
                 return null;
             }
 
             if (isNew)
-                _models[group].Add(texture);
-            return texture.Model;
+                _models[group].Add(sModel);
+            return sModel.Model;
         }
 
         public void UnloadGroup(string group)

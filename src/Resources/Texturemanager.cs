@@ -37,19 +37,19 @@ namespace LumenLiquid.Resources
             DebugHandler.Log("Getting global texture with id \"" + id + "\"", DebugHandler.EDebugLevel.Info);
             // STexture is a struct, so a miss makes Find return a default value whose Id is null.
             // The check below relies on that.
-            var nt = _textures["global"].Find(m => Equals(m.Id, id));
-            var isNew = nt.Id == null;
+            var sTexture = _textures["global"].Find(m => Equals(m.Id, id));
+            var isNew = sTexture.Id == null;
             if (isNew)
             {
                 // Loads through the content pipeline, relative to the content root, for example
                 // "Textures\\grass".
-                nt.Texture = Main.Instance.Content.Load<Texture>("Textures\\" + id);
-                nt.Id = id;
+                sTexture.Texture = Main.Instance.Content.Load<Texture>("Textures\\" + id);
+                sTexture.Id = id;
             }
 
             // A null texture is never added to the group, so a later call for the same id tries
             // the load again.
-            if (nt.Texture == null)
+            if (sTexture.Texture == null)
             {
                 DebugHandler.Log("Texture with id \"" + id + "\" was not found.", DebugHandler.EDebugLevel.Warning);
                 return null;
@@ -57,8 +57,8 @@ namespace LumenLiquid.Resources
 
             // Only newly loaded textures are added, which keeps each id once per group.
             if (isNew)
-                _textures["global"].Add(nt);
-            return nt.Texture;
+                _textures["global"].Add(sTexture);
+            return sTexture.Texture;
         }
 
         /// <summary>
@@ -73,25 +73,25 @@ namespace LumenLiquid.Resources
             // first request for that world.
             if (!_textures.ContainsKey(MainGame.Instance.World))
                 _textures.Add(MainGame.Instance.World, new List<STexture>());
-            var nt = _textures[MainGame.Instance.World].Find(m => Equals(m.Id, id));
-            var isNew = nt.Id == null;
+            var sTexture = _textures[MainGame.Instance.World].Find(m => Equals(m.Id, id));
+            var isNew = sTexture.Id == null;
             if (isNew)
             {
                 // The path is built from the current world name, for example
                 // "Worlds\\forest\\Textures\\bark".
-                nt.Texture = Main.Instance.Content.Load<Texture>("Worlds\\" + MainGame.Instance.World + "\\Textures\\" + id);
-                nt.Id = id;
+                sTexture.Texture = Main.Instance.Content.Load<Texture>("Worlds\\" + MainGame.Instance.World + "\\Textures\\" + id);
+                sTexture.Id = id;
             }
 
-            if (nt.Texture == null)
+            if (sTexture.Texture == null)
             {
                 DebugHandler.Log("Texture with id \"" + id + "\" was not found in world \"" + MainGame.Instance.World + "\"", DebugHandler.EDebugLevel.Warning);
                 return null;
             }
 
             if (isNew)
-                _textures[MainGame.Instance.World].Add(nt);
-            return nt.Texture;
+                _textures[MainGame.Instance.World].Add(sTexture);
+            return sTexture.Texture;
         }
 
         /// <summary>
@@ -107,23 +107,23 @@ namespace LumenLiquid.Resources
             // "Textures" folder, and only the cache key is per group.
             if (!_textures.ContainsKey(group))
                 _textures.Add(group, new List<STexture>());
-            var nt = _textures[group].Find(m => Equals(m.Id, id));
-            var isNew = nt.Id == null;
+            var sTexture = _textures[group].Find(m => Equals(m.Id, id));
+            var isNew = sTexture.Id == null;
             if (isNew)
             {
-                nt.Texture = Main.Instance.Content.Load<Texture>("Textures\\" + id);
-                nt.Id = id;
+                sTexture.Texture = Main.Instance.Content.Load<Texture>("Textures\\" + id);
+                sTexture.Id = id;
             }
 
-            if (nt.Texture == null)
+            if (sTexture.Texture == null)
             {
                 DebugHandler.Log("Texture with id \"" + id + "\" was not found.", DebugHandler.EDebugLevel.Warning);
                 return null;
             }
 
             if (isNew)
-                _textures[group].Add(nt);
-            return nt.Texture;
+                _textures[group].Add(sTexture);
+            return sTexture.Texture;
         }
 
         /// <summary>

@@ -23,10 +23,10 @@ namespace LumenLiquid.InGame.world
         /// Loads the map's mesh by looking up the map's MapInfo row. The row for mapId must exist,
         /// or reading Mesh throws.
         /// </summary>
-        public bool Init(int mapId, ISessionFactory worldSession)
+        public bool Init(int mapId, ISessionFactory worldDatabase)
         {
             DebugHandler.Log("Initializing map instance...", DebugHandler.EDebugLevel.Code);
-            ISession session = worldSession.OpenSession();
+            ISession session = worldDatabase.OpenSession();
 
             string mapmesh = DatabaseInteraction.ReadObject<MapInfo>(session, mapId).Mesh;
             session.Close();
