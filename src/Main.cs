@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using LumenLiquid.Database;
 using LumenLiquid.Database.Entities.Settings;
 using LumenLiquid.Debug;
@@ -47,10 +46,6 @@ namespace LumenLiquid {
 
         public Main(IEnumerable<string> args) {
             DebugHandler.Log("Initializing main instance...", DebugHandler.EDebugLevel.Code);
-            // Computed but not used below. Content and databases resolve from relative "Data"
-            // paths.
-            var location = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-
             // DEFAULT VALUES
             var size = Vector2.Zero;
 
