@@ -49,7 +49,7 @@ namespace LumenLiquid {
             // DEFAULT VALUES
             var size = Vector2.Zero;
 
-            Content.RootDirectory = "Data";
+            Content.RootDirectory = Path.Content.ContentRoot;
             Instance = this;
             Texturemanager = new Texturemanager();
             Modelmanager = new Modelmanager();

@@ -1,5 +1,6 @@
 using LumenLiquid.Debug;
 using LumenLiquid.InGame;
+using LumenLiquid.Path;
 using Microsoft.Xna.Framework.Graphics;
 using System.Collections.Generic;
 
@@ -49,7 +50,7 @@ namespace LumenLiquid.Resources
             if (isNew)
             {
                 // load new
-                sModel.Model = Main.Instance.Content.Load<Model>(@"Models\" + id);
+                sModel.Model = Main.Instance.Content.Load<Model>(Content.Models + id);
                 sModel.Id = id;
             }
 
@@ -82,7 +83,7 @@ namespace LumenLiquid.Resources
             if (isNew)
             {
                 // load new
-                sModel.Model = Main.Instance.Content.Load<Model>(@"Worlds\" + MainGame.Instance.World + @"\Models\" + id);
+                sModel.Model = Main.Instance.Content.Load<Model>(Content.WorldFolder + MainGame.Instance.World + Content.MapModels + id);
                 sModel.Id = id;
             }
 
@@ -111,7 +112,7 @@ namespace LumenLiquid.Resources
             if (isNew)
             {
                 // Group models load from the Models folder, whatever the group is named.
-                sModel.Model = Main.Instance.Content.Load<Model>(@"Models\" + id);
+                sModel.Model = Main.Instance.Content.Load<Model>(Content.Models + id);
                 sModel.Id = id;
             }
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using LumenLiquid.Debug;
 using LumenLiquid.InGame;
+using LumenLiquid.Path;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace LumenLiquid.Resources
@@ -43,7 +44,7 @@ namespace LumenLiquid.Resources
             {
                 // Loads through the content pipeline, relative to the content root, for example
                 // "Textures\\grass".
-                sTexture.Texture = Main.Instance.Content.Load<Texture>("Textures\\" + id);
+                sTexture.Texture = Main.Instance.Content.Load<Texture>(Content.Textures + id);
                 sTexture.Id = id;
             }
 
@@ -79,7 +80,7 @@ namespace LumenLiquid.Resources
             {
                 // The path is built from the current world name, for example
                 // "Worlds\\forest\\Textures\\bark".
-                sTexture.Texture = Main.Instance.Content.Load<Texture>("Worlds\\" + MainGame.Instance.World + "\\Textures\\" + id);
+                sTexture.Texture = Main.Instance.Content.Load<Texture>(Content.WorldFolder + MainGame.Instance.World + Content.MapTextures + id);
                 sTexture.Id = id;
             }
 
@@ -111,7 +112,7 @@ namespace LumenLiquid.Resources
             var isNew = sTexture.Id == null;
             if (isNew)
             {
-                sTexture.Texture = Main.Instance.Content.Load<Texture>("Textures\\" + id);
+                sTexture.Texture = Main.Instance.Content.Load<Texture>(Content.Textures + id);
                 sTexture.Id = id;
             }
 
