@@ -202,7 +202,7 @@ namespace LumenLiquid.Database
             reader.ReadInt16();
             // The frame time is in 100-nanosecond units, so fps is 1 / (value / 10^7). A value of
             // 333,333 gives about 30.0.
-            float fps = (float)(1 / (double)(reader.ReadInt64() / (double)10000000));
+            float fps = (float)(1 / (reader.ReadInt64() / 10000000.0));
 
             writer.Write(new byte[] { 88, 78, 66, 119, 5, 1 });
             // A zero size is written here for now and overwritten once the file is complete.

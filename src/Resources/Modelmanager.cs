@@ -12,14 +12,14 @@ namespace LumenLiquid.Resources
         /// Key is a group name ("global", a world name or a custom group); each list caches the
         /// models loaded for it.
         /// </summary>
-        private System.Collections.Generic.Dictionary<string, List<SModel>> _models;
+        private Dictionary<string, List<SModel>> _models;
 
         public Modelmanager()
         {
             DebugHandler.Log("Starting modelmanager...", DebugHandler.EDebugLevel.Code);
-            _models = new System.Collections.Generic.Dictionary<string, List<SModel>>();
+            _models = new Dictionary<string, List<SModel>>();
             //global models list
-            _models.Add("global", new System.Collections.Generic.List<SModel>());
+            _models.Add("global", new List<SModel>());
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace LumenLiquid.Resources
             DebugHandler.Log("Getting global model with id \"" + id + "\"", DebugHandler.EDebugLevel.Info);
 
             //get global model
-            SModel sModel = (_models["global"].Find(delegate(SModel m) { return Equals(m.Id, id); }));
+            SModel sModel = _models["global"].Find(delegate(SModel m) { return Equals(m.Id, id); });
             // A null id also reads as new, so it is loaded every call and never matched.
             bool isNew = sModel.Id == null;
 
@@ -77,7 +77,7 @@ namespace LumenLiquid.Resources
                 _models.Add(MainGame.Instance.World, new List<SModel>());
 
             //get the world list
-            SModel sModel = (_models[MainGame.Instance.World].Find(delegate(SModel m) { return Equals(m.Id, id); }));
+            SModel sModel = _models[MainGame.Instance.World].Find(delegate(SModel m) { return Equals(m.Id, id); });
             bool isNew = sModel.Id == null;
 
             if (isNew)
@@ -106,7 +106,7 @@ namespace LumenLiquid.Resources
                 _models.Add(group, new List<SModel>());
 
             //get the group list
-            SModel sModel = (_models[group].Find(delegate(SModel m) { return Equals(m.Id, id); }));
+            SModel sModel = _models[group].Find(delegate(SModel m) { return Equals(m.Id, id); });
             bool isNew = sModel.Id == null;
 
             if (isNew)
