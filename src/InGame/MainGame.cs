@@ -30,7 +30,7 @@ namespace LumenLiquid.InGame {
             se.Close();
             // The camera sits 10 up and 10 back from the origin, looking at it. The projection
             // uses a 45 degree field of view with a near plane at 0.1 and a far plane at 100.
-            Camera = Matrix.CreateLookAt(new Vector3(0, 10, 10), new Vector3(0, 0, 0), Vector3.Up);
+            Camera = Matrix.CreateLookAt(new Vector3(0, 10, 10), Vector3.Zero, Vector3.Up);
             // The aspect ratio comes from the viewport, e.g. 1920/1080 gives about 1.78.
             Projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(45f), Main.Instance.Screensize.X / Main.Instance.Screensize.Y, 0.1f, 100f);
             if (!LoadWorld(Convert.ToInt32(_properties[(int) Main.EProperties.StartupWorld]))) return;

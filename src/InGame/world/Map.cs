@@ -31,8 +31,8 @@ namespace LumenLiquid.InGame.world
             string mapmesh = DatabaseInteraction.ReadObject<MapInfo>(session, mapId).Mesh;
             session.Close();
             _mapMesh = Main.Instance.Modelmanager.GetWorldModel(mapmesh);
-            // A zero translation, which is the identity, so the mesh is drawn at the world origin.
-            _world = Matrix.CreateTranslation(0, 0, 0);
+            // The identity, so the mesh is drawn at the world origin.
+            _world = Matrix.Identity;
             DebugHandler.Log("Map instance initialized sucessfully.", DebugHandler.EDebugLevel.Code);
 
             return true;
